@@ -54,6 +54,7 @@ namespace Gameplay
             {
                 decal.Despawn();
             }
+            decals.Clear();
         }
 
         #endregion

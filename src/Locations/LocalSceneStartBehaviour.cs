@@ -23,7 +23,8 @@ namespace Locations
 				Debug.LogError("There's no LocationBehaviour on scene!");
 				yield break;
 			}
-			behaviour.Initialize();
+			// The player's initialization needs the Gameplay state current, as when started from the title screen.
+			MonoBehaviourSingleton<GameUI.States.StateMachine>.get.ChangeStateTo("Gameplay", behaviour.Initialize);
 		}
 	}
 }

@@ -179,8 +179,10 @@ namespace Gameplay.Animals
 				Manager.Get<SoundsManager>().PlaySound(this.dieSoundConfig.ToCommonConfig());
 			}
 
-			// Despawn counts down animalsOnScreen, so each animal must despawn only once.
-			this.Despawn();
+			// Counted off screen once; the carcass stays to fall, and DeadAnimalsControllerBehaviour
+			// returns it to the pool later.
+			SessionInfo.animalsOnScreen--;
+			MonoBehaviourSingleton<DeadAnimalsControllerBehaviour>.get.RegisterDeadAnimal(new DeadAnimalsControllerBehaviour.DeadAnimalInfo() { animator = this.animator, body = this.body, startFallingAtTime = Time.time + MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.animalDieDelay });
 
 			// Stops path movement from running again on this instance.
 			this.enabled = false;

@@ -90,8 +90,7 @@ namespace Gameplay.Animals
         }
 
         /// <summary>
-        /// The lists are not cleared here, so entries keep pointing at despawned objects until they
-        /// are pushed out by the cap.
+        /// Despawns every carcass and forgets them, so the cap never despawns a reused animal.
         /// </summary>
         public void DespawnAll()
         {
@@ -103,6 +102,8 @@ namespace Gameplay.Animals
             {
                 animalGO.Despawn();
             }
+            fallingAnimals.Clear();
+            deadAnimals.Clear();
         }
 
         #endregion

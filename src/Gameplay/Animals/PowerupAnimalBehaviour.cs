@@ -27,6 +27,9 @@ namespace Gameplay.Animals
             base.Initialize(path, revertPath);
 
             powerupType = (PowerupsManagerBehaviour.PowerupType)Random.Range(0, System.Enum.GetValues(typeof(PowerupsManagerBehaviour.PowerupType)).Length);
+
+            // Outlined in the colour of its powerup, the stampede being the only one.
+            GetComponent<OutlineMaterialControllerBehaviour>().SetOutline(MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.powerupStampedeOutlineColor, MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.powerupOutlineWidth);
         }
 
         /// <summary>

@@ -88,9 +88,10 @@ namespace Gameplay.Player
 					{
 						this.cameraModifiers.ShotShake(this.weaponController.currentWeaponBehaviour.shootType);
 						this.weaponController.weaponAnimator.ShootEffect();
-						// This and the code below read intersection.hitPoint even though
-						// intersection can be null here.
-						this.weaponController.weaponAnimator.RotateTowards(intersection.hitPoint);
+						// The weapon turns, and smoke and decals appear, only where the aim ray
+						// met something; a shot at open sky has no such point.
+						if (intersection != null)
+							this.weaponController.weaponAnimator.RotateTowards(intersection.hitPoint);
 
 						if (ShootingController.Shoot(this.transform.position, GameInput.get.position))
 						{
@@ -98,7 +99,7 @@ namespace Gameplay.Player
 							MonoBehaviourSingleton<GameUI.States.StateMachine>.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().SetDuckCount(SessionInfo.animalsKilled);
 							MonoBehaviourSingleton<GameUI.States.StateMachine>.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().BumpPointsText();
 						}
-						else
+						else if (intersection != null)
 						{
 							MonoBehaviourSingleton<ParticlesSpawnerBehaviour>.get.SpawnParticles("hitSmoke", intersection.hitPoint, intersection.normal);
 							// Only terrain hits leave a decal; it is lifted 0.1 along the normal
@@ -107,7 +108,7 @@ namespace Gameplay.Player
 								MonoBehaviourSingleton<DecalsControllerBehaviour>.get.Spawn(intersection.hitPoint + intersection.normal * 0.1f, intersection.normal);
 						}
 					}
-					else if (this.weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD)
+					else if (this.weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD && intersection != null)
 					{
 						this.weaponController.weaponAnimator.RotateTowards(intersection.hitPoint);
 					}
