@@ -262,6 +262,7 @@ namespace Example
                 var go = Make(name);
                 go.layer = LayerMask.NameToLayer("Animal");
                 go.AddComponent<Animator>();
+                go.AddComponent<PausableAnimatorBehaviour>();
                 go.AddComponent<Rigidbody>();
                 go.AddComponent<Renderer>().sharedMaterial = new Material("duck");
                 var collider = go.AddComponent<BoxCollider>();

@@ -108,6 +108,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Back to the entry state with its parameters cleared, as the engine does when the object is deactivated.</summary>
+        internal void Rewind()
+        {
+            this.state = null;
+            this.stateTime = 0;
+            this.triggers.Clear();
+            this.integers.Clear();
+        }
+
         private void Enter(string name)
         {
             this.state = name;

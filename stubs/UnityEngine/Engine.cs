@@ -273,7 +273,6 @@ namespace UnityEngine
     /// <summary>An HTTP GET (through the environment's proxy); a coroutine can yield it.</summary>
     public class WWW : CustomYieldInstruction
     {
-        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly Task task;
 
         public string url { get; private set; }
@@ -292,6 +291,8 @@ namespace UnityEngine
         {
             try
             {
+                // A client per request, so that the proxy set now (HttpClient.DefaultProxy) applies, not the first one's.
+                using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
                 var response = await client.GetAsync(this.url).ConfigureAwait(false);
                 string body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (response.IsSuccessStatusCode) this.text = body;

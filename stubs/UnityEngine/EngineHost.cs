@@ -230,6 +230,7 @@ namespace UnityEngine
                 if (mb.awoken && mb.enabled) Send(mb, "OnDisable");
                 mb.StopAllCoroutines();
             }
+            foreach (var animator in go.components.OfType<Animator>()) animator.Rewind();
             foreach (var child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelf) DeactivateTree(child.gameObject);
         }

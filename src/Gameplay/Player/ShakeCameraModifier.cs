@@ -26,7 +26,10 @@ namespace Gameplay.Player
 		public override void Update(float time)
 		{
 			if (this.HasEnded(time))
+			{
+				this.enabled = false;
 				return;
+			}
 
 			float factor = 1.0f - Mathf.Clamp((time - this.lerpStartTime) / duration, 0.0f, 1.0f);
 			this.currentRotation = Quaternion.Slerp(this.baseRotation, UnityEngine.Random.rotation, this.shakeFactor * factor);

@@ -77,7 +77,7 @@ namespace Gameplay.Player
         public void FullInstantReload()
         {
             this.currentAmmo = ammoCapacity;
-            this.reloading = false;
+            this.EndReloading();
             this.UpdateAmmoUI();
         }
 
@@ -110,11 +110,12 @@ namespace Gameplay.Player
 		}
 
 		/// <summary>
-		/// No upper bound is applied here, so ammo can rise above ammoCapacity.
+		/// Adds one round, up to ammoCapacity.
 		/// </summary>
 		public void IncrementAmmo()
 		{
-			++this.currentAmmo;
+			if (this.currentAmmo < this.ammoCapacity)
+				++this.currentAmmo;
 			this.UpdateAmmoUI();
 		}
 
