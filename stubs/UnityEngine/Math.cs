@@ -12,7 +12,6 @@ public struct Vector2
 
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new Vector2(0, 0);
-    public static Vector2 one => new Vector2(1, 1);
     public static Vector2 up => new Vector2(0, 1);
     public static Vector2 right => new Vector2(1, 0);
 
@@ -45,23 +44,18 @@ public struct Vector3
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 down => new Vector3(0, -1, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 back => new Vector3(0, 0, -1);
     public static Vector3 right => new Vector3(1, 0, 0);
-    public static Vector3 left => new Vector3(-1, 0, 0);
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() { this = normalized; }
 
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) =>
         new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
     public static float Angle(Vector3 from, Vector3 to)
     {
@@ -105,27 +99,6 @@ public struct Quaternion
     public static Quaternion Euler(float x, float y, float z) =>
         AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
     public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
-    public Vector3 eulerAngles
-    {
-        get
-        {
-            // From the rotation matrix R = Ry Rx Rz, in double for precision near x = +-90.
-            double a = x, b = y, c = z, d = w, m02 = 2 * (a * c + d * b), m22 = 1 - 2 * (a * a + b * b);
-            double cx = Math.Sqrt(m02 * m02 + m22 * m22), ex = Math.Atan2(2 * (d * a - b * c), cx);
-            if (cx < 1e-7) // gimbal lock: z is taken as 0 and y holds the whole turn
-                return new Vector3(Wrap360(ex), Wrap360(Math.Atan2(2 * (d * b - a * c), 1 - 2 * (b * b + c * c))), 0);
-            return new Vector3(Wrap360(ex), Wrap360(Math.Atan2(m02, m22)),
-                Wrap360(Math.Atan2(2 * (a * b + d * c), 1 - 2 * (a * a + c * c))));
-        }
-    }
-
-    static float Wrap360(double rad)
-    {
-        float a = (float)(rad * (180 / Math.PI)) % 360;
-        if (a < 0) a += 360;
-        return a >= 360 ? a - 360 : a;
-    }
 
     public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
@@ -205,29 +178,21 @@ public static class Mathf
     public const float Rad2Deg = 180f / PI;
 
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-    public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => Clamp(v, 0, 1);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
     public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0, length);
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
     public static float Tan(float f) => MathF.Tan(f);
     public static float Sqrt(float f) => MathF.Sqrt(f);
-    public static float Pow(float f, float p) => MathF.Pow(f, p);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Acos(float f) => MathF.Acos(f);
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int i) => Math.Abs(i);
     public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
-    public static int Max(int a, int b) => a > b ? a : b;
     public static float Sign(float f) => f >= 0 ? 1 : -1;
     public static int FloorToInt(float f) => (int)Math.Floor(f);
     public static int RoundToInt(float f) => (int)Math.Round(f);
-    public static bool Approximately(float a, float b) =>
-        Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 }
 
 /// <summary>An RGBA colour with components from 0 to 1.</summary>
@@ -238,13 +203,7 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
-    public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
-    public static Color clear => new Color(0, 0, 0, 0);
-
-    public static Color Lerp(Color x, Color y, float t) => new Color(Mathf.Lerp(x.r, y.r, t), Mathf.Lerp(x.g, y.g, t),
-        Mathf.Lerp(x.b, y.b, t), Mathf.Lerp(x.a, y.a, t));
 
     public static bool operator ==(Color x, Color y) =>
         new Vector3(x.r - y.r, x.g - y.g, x.b - y.b).sqrMagnitude + (x.a - y.a) * (x.a - y.a) < 9.99999944E-11f;
@@ -265,16 +224,10 @@ public struct Rect
     {
         this.x = x; this.y = y; this.width = width; this.height = height;
     }
-    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-    public float xMin => x;
-    public float yMin => y;
     public float xMax => x + width;
     public float yMax => y + height;
-    public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-    public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
 
-    public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-    public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
+    public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
 }
 
 /// <summary>A half-line from an origin along a unit direction.</summary>

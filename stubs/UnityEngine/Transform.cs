@@ -46,12 +46,6 @@ namespace UnityEngine
         public Vector3 up { get { return this.rotation * Vector3.up; } }
         public Vector3 right { get { return this.rotation * Vector3.right; } }
 
-        public Vector3 eulerAngles
-        {
-            get { return this.rotation.eulerAngles; }
-            set { this.rotation = Quaternion.Euler(value); }
-        }
-
         public int childCount { get { return this.children.Count; } }
 
         public Transform GetChild(int index) { return this.children[index]; }
