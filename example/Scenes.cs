@@ -67,7 +67,6 @@ namespace Example
             // One step of look-ahead and a little more, so a falling carcass meets the terrain's top.
             config.animalFallingRadius = 1.5f;
             Make("TimeManager").AddComponent<TimeManagerBehaviour>();
-            Make("GameController").AddComponent<GlobalGameControllerBehaviour>();
             var particles = Make("ParticlesSpawner").AddComponent<ParticlesSpawnerBehaviour>();
             foreach (var name in new[] { "hitDuck", "bloodExplosion", "hitSmoke" })
                 particles.particlesPrefabs.Add(EngineHost.Prefab(() => Make(name).AddComponent<ParticleSystem>().gameObject));
@@ -84,7 +83,7 @@ namespace Example
             ducksSounds.randomClip = true;
             ducksSounds.randomPositionFromBox = Box("DucksSoundsArea", ducksSounds.transform, new Vector3(0, 10, 40), new Vector3(80, 10, 20), "Default");
 
-            var player = BuildPlayer();
+            BuildPlayer();
             BuildUI();
             BuildSpawners();
 
@@ -99,7 +98,7 @@ namespace Example
             reactorTrigger.triggerName = "React";
         }
 
-        private static PlayerBehaviour BuildPlayer()
+        private static void BuildPlayer()
         {
             var player = Make("Player").AddComponent<PlayerBehaviour>();
             var camera = Make("Camera", player.transform);
@@ -127,7 +126,6 @@ namespace Example
             for (int i = 0; i < 6; i++) reload.AddEvent("reload", 0.1f + 0.2f * i, "IncrementAmmo");
             Weapon(loader.transform, "Shotgun", WeaponBehaviour.ShootType.SHOOT_AND_RELOAD, reload);
             Weapon(loader.transform, "Rifle", WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD, null).gameObject.SetActive(false);
-            return player;
         }
 
         private static WeaponBehaviour Weapon(Transform parent, string name, WeaponBehaviour.ShootType type, RuntimeAnimatorController controller)
@@ -138,7 +136,6 @@ namespace Example
             weapon.weaponName = name;
             weapon.shootType = type;
             weapon.ammoCapacity = 6;
-            weapon.shootAudioClip = new AudioClip(name + "Shot", 0.3f);
             Make("ShootParticles", go.transform).AddComponent<ParticleSystem>().duration = 0.1f;
             return weapon;
         }
