@@ -36,11 +36,16 @@ namespace UnityEngine
         /// <summary>Clears the old scene, then builds and starts this one.</summary>
         public static void LoadScene(string name)
         {
+            ClearScene();
+            Build(name);
+        }
+
+        private static void ClearScene()
+        {
             foreach (var go in scene.Where(go => go.transform.parent == null).ToArray()) DestroyGameObject(go);
             scene.Clear();
             coroutines.Clear();
             pendingLoads.Clear();
-            Build(name);
         }
 
         private static void Build(string name)
@@ -90,7 +95,7 @@ namespace UnityEngine
         /// <summary>A fresh engine: no scene, time at 0, no saved prefs, assets or input.</summary>
         public static void Reset()
         {
-            LoadSceneNone();
+            ClearScene();
             time = fixedTime = 0;
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
             Time.timeScale = 1;
@@ -99,12 +104,6 @@ namespace UnityEngine
             debugBuild = false;
             Input.Clear();
             Input.mouseHeld = false;
-        }
-
-        private static void LoadSceneNone()
-        {
-            scenes[""] = () => { };
-            LoadScene("");
         }
 
         /// <summary>Advances frames until this many seconds of real time have passed.</summary>
