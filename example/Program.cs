@@ -19,7 +19,13 @@ namespace Example
         {
             Scenes.developer = args.Contains("--developer");
             Scenes.Register();
-            EngineHost.LoadScene(args.FirstOrDefault(a => !a.StartsWith("--")) ?? "mainScene");
+            string scene = args.FirstOrDefault(delegate (string arg) { return !arg.StartsWith("--"); }) ?? "mainScene";
+            if (scene != "mainScene" && !Scenes.locations.Contains(scene))
+            {
+                Console.WriteLine("Unknown scene " + scene + ": the scenes are mainScene, " + string.Join(", ", Scenes.locations) + ". Loading mainScene.");
+                scene = "mainScene";
+            }
+            EngineHost.LoadScene(scene);
             EngineHost.Frame();
             Console.WriteLine("Commands: wait S, tap X Y, hold X Y, release, click BUTTON, back, look, quit");
             string line;
@@ -30,18 +36,28 @@ namespace Example
         public static bool Run(string[] words)
         {
             if (words.Length == 0) return true;
-            Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);
+            // wait takes seconds, tap and hold a screen point.
+            int count = words[0] == "wait" ? 1 : (words[0] == "tap" || words[0] == "hold" ? 2 : 0);
+            float[] numbers = new float[count];
+            for (int i = 0; i < count; i++)
+            {
+                if (i + 1 >= words.Length || !float.TryParse(words[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i]))
+                {
+                    Console.WriteLine("Usage: " + (count == 1 ? "wait S" : words[0] + " X Y"));
+                    return true;
+                }
+            }
             switch (words[0])
             {
-                case "wait": EngineHost.Advance(number(1)); break;
+                case "wait": EngineHost.Advance(numbers[0]); break;
                 case "tap":
-                    EngineHost.MouseDown(new Vector2(number(1), number(2)));
+                    EngineHost.MouseDown(new Vector2(numbers[0], numbers[1]));
                     EngineHost.Frame();
                     EngineHost.MouseUp();
                     EngineHost.Frame();
                     break;
                 case "hold":
-                    EngineHost.MouseDown(new Vector2(number(1), number(2)));
+                    EngineHost.MouseDown(new Vector2(numbers[0], numbers[1]));
                     EngineHost.Frame();
                     break;
                 case "release":
@@ -50,7 +66,7 @@ namespace Example
                     break;
                 case "click":
                     string name = string.Join(" ", words.Skip(1));
-                    var button = EngineHost.sceneObjects.Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null && b.name == name);
+                    var button = EngineHost.sceneObjects.Select(delegate (GameObject go) { return go.GetComponent<Button>(); }).FirstOrDefault(delegate (Button candidate) { return candidate != null && candidate.name == name; });
                     if (button == null) Console.WriteLine("No button " + name + " on screen.");
                     else button.onClick.Invoke();
                     EngineHost.Frame();
@@ -77,7 +93,7 @@ namespace Example
             var weapon = PlayerBehaviour.get.weaponController.currentWeaponBehaviour;
             if (weapon != null) Console.WriteLine("Weapon: " + weapon.weaponName + ", ammo " + weapon.currentAmmo);
             var camera = Camera.main;
-            foreach (var animal in EngineHost.sceneObjects.Select(go => go.GetComponent<AnimalBehaviour>()).Where(a => a != null && a.enabled))
+            foreach (var animal in EngineHost.sceneObjects.Select(delegate (GameObject go) { return go.GetComponent<AnimalBehaviour>(); }).Where(delegate (AnimalBehaviour candidate) { return candidate != null && candidate.enabled; }))
             {
                 var point = camera.WorldToScreenPoint(animal.transform.position);
                 string where = point.z > 0 && point.x >= 0 && point.x < Screen.width && point.y >= 0 && point.y < Screen.height

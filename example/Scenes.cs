@@ -41,8 +41,8 @@ namespace Example
             {
                 string name = locations[i];
                 var playerPosition = new Vector3(i - 1, 1.6f + 0.2f * i, 0);
-                EngineHost.RegisterResource("Locations/" + name + "/prefab", EngineHost.Prefab(() => BuildLocation(name, playerPosition)));
-                EngineHost.RegisterScene(name, () =>
+                EngineHost.RegisterResource("Locations/" + name + "/prefab", EngineHost.Prefab(delegate { return BuildLocation(name, playerPosition); }));
+                EngineHost.RegisterScene(name, delegate
                 {
                     BuildLocation(name, playerPosition);
                     Make("LocalSceneStart").AddComponent<LocalSceneStartBehaviour>();
@@ -66,11 +66,13 @@ namespace Example
             config.angryAnimalsTimeMultiplierConfiguration = new TimeManagerBehaviour.TimeScaleMultiplierInfo { targetTimeScale = 0.2f };
             // One step of look-ahead and a little more, so a falling carcass meets the terrain's top.
             config.animalFallingRadius = 1.5f;
+            // A stampede duck weaves a wave about a second long at its speed.
+            config.powerupStampedeSinusLength = 12;
             Make("TimeManager").AddComponent<TimeManagerBehaviour>();
             var particles = Make("ParticlesSpawner").AddComponent<ParticlesSpawnerBehaviour>();
             foreach (var name in new[] { "hitDuck", "bloodExplosion", "hitSmoke" })
-                particles.particlesPrefabs.Add(EngineHost.Prefab(() => Make(name).AddComponent<ParticleSystem>().gameObject));
-            Make("Decals").AddComponent<DecalsControllerBehaviour>().decalPrefab = EngineHost.Prefab(() => Make("Decal"));
+                particles.particlesPrefabs.Add(EngineHost.Prefab(delegate { return Make(name).AddComponent<ParticleSystem>().gameObject; }));
+            Make("Decals").AddComponent<DecalsControllerBehaviour>().decalPrefab = EngineHost.Prefab(delegate { return Make("Decal"); });
             Make("DeadAnimals").AddComponent<DeadAnimalsControllerBehaviour>();
             Make("Powerups").AddComponent<PowerupsManagerBehaviour>();
             Make("RealtimeDelayDelegator").AddComponent<Common.RealtimeDelayDelegator>();
@@ -107,8 +109,9 @@ namespace Example
             camera.AddComponent<AudioSource>().clip = new AudioClip("music", 120);
             var modifiers = camera.AddComponent<CameraModifiersBehaviour>();
             modifiers.tapRotateModifier = new LerpCameraModifier { power = 1, duration = 0.2f, alwaysEnabled = true };
-            modifiers.tapScreenShakeModifier = new ShakeCameraModifier { power = 0.5f, duration = 0.2f, shakeFactor = 0.05f };
-            modifiers.holdScreenShakeModifier = new ShakeCameraModifier { power = 0.5f, duration = 0.3f, shakeFactor = 0.03f };
+            // A shake is centred on the round's base rotation: a small power keeps the camera's turn.
+            modifiers.tapScreenShakeModifier = new ShakeCameraModifier { power = 0.1f, duration = 0.2f, shakeFactor = 0.05f };
+            modifiers.holdScreenShakeModifier = new ShakeCameraModifier { power = 0.1f, duration = 0.3f, shakeFactor = 0.03f };
             modifiers.randomRotationModifier = new LerpCameraModifier { power = 0.1f, duration = 3, alwaysEnabled = true };
             modifiers.deathConstRotateModifier = new ConstRotationCameraModifier { power = 0.5f, duration = 1 };
             modifiers.deathShakeModifier = new ShakeCameraModifier { power = 1, duration = 1, shakeFactor = 0.2f };
@@ -150,7 +153,7 @@ namespace Example
             var black = Make("BlackBackground", ui).AddComponent<BlackBackgroundControllerBehaviour>();
             black.blackBackground = Image("Black", black.transform, 640, 360, 1280, 720).gameObject;
             black.blackBackground.SetActive(false);
-            Make("Crosspromo").AddComponent<CrosspromoManager>().iconPrefab = EngineHost.Prefab(() => Image("CrosspromoIcon", null, 0, 0, 64, 64).gameObject);
+            Make("Crosspromo").AddComponent<CrosspromoManager>().iconPrefab = EngineHost.Prefab(delegate { return Image("CrosspromoIcon", null, 0, 0, 64, 64).gameObject; });
 
             var loading = State<LoadingScreenStateBehaviour>(ui, "Loading Screen");
             loading.debugText = Text("DebugText", loading.transform, 640, 100, "");
@@ -167,6 +170,7 @@ namespace Example
             title.startButton = Button("Start", title.transform, 640, 300);
             title.seeOtherGamesButton = Button("SeeOtherGames", title.transform, 640, 200);
             title.debugAdsButton = Button("DebugAds", title.transform, 640, 100);
+            title.debugAdsButton.gameObject.SetActive(developer);
             title.crosspromoPivot = Pivot(title.transform, 1180, 100);
 
             var gameplay = State<GameplayStateBehaviour>(ui, "Gameplay");
@@ -254,7 +258,7 @@ namespace Example
 
         private static GameObject Animal<T>(string name) where T : AnimalBehaviour
         {
-            return EngineHost.Prefab(() =>
+            return EngineHost.Prefab(delegate
             {
                 var go = Make(name);
                 go.layer = LayerMask.NameToLayer("Animal");

@@ -30,9 +30,9 @@ public static class Pooling
 		}
 
 		// Destroyed instances (equal to null) are forgotten.
-		instances.RemoveAll(instance => instance == null);
+		instances.RemoveAll(delegate (GameObject instance) { return instance == null; });
 
-		GameObject go = instances.Find(instance => !instance.activeSelf);
+		GameObject go = instances.Find(delegate (GameObject instance) { return !instance.activeSelf; });
 
 		if (go == null)
 		{

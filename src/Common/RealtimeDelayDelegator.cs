@@ -34,8 +34,8 @@ namespace Common
 			float now = Time.realtimeSinceStartup;
 
 			// The due actions are taken out before any runs, so an action may plan another.
-			List<PlannedAction> dueActions = this.plannedActions.FindAll(planned => planned.time <= now);
-			this.plannedActions.RemoveAll(planned => planned.time <= now);
+			List<PlannedAction> dueActions = this.plannedActions.FindAll(delegate (PlannedAction planned) { return planned.time <= now; });
+			this.plannedActions.RemoveAll(delegate (PlannedAction planned) { return planned.time <= now; });
 
 			foreach (PlannedAction planned in dueActions)
 			{

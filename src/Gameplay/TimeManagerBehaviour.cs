@@ -171,7 +171,7 @@ namespace Gameplay
 				info.Advance(deltaTime);
 			}
 
-			this.multipliers.RemoveAll(info => info.finished);
+			this.multipliers.RemoveAll(delegate (TimeScaleMultiplierInfo info) { return info.finished; });
 			this.ApplyTimeScale();
 		}
 

@@ -27,7 +27,7 @@ namespace Heyzap
 		{
 			PlayerPrefs.SetInt("sessions", PlayerPrefs.GetInt("sessions", 0) + 1);
 			// The model downloads its settings from the server when first made.
-			_ = MonoBehaviourSingleton<MosquitoHolocaustModel>.get;
+			MosquitoHolocaustModel model = MonoBehaviourSingleton<MosquitoHolocaustModel>.get;
 		}
 
 		/// <summary>

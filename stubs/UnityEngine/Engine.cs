@@ -3,6 +3,7 @@
 // sound: these only keep the state that the game's scripts set and read.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -75,12 +76,34 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Saved values, kept in memory.</summary>
+    /// <summary>Saved values, kept as on the device: in a file beside the program, read on first use.</summary>
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
-        public static int GetInt(string key, int defaultValue = 0) { int v; return values.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { values[key] = value; }
+        internal static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+        internal static Dictionary<string, int> values;
+
+        public static int GetInt(string key, int defaultValue = 0) { int v; return Values().TryGetValue(key, out v) ? v : defaultValue; }
+
+        public static void SetInt(string key, int value)
+        {
+            Values()[key] = value;
+            var lines = new List<string>();
+            foreach (var pair in values) lines.Add(pair.Key + "=" + pair.Value);
+            File.WriteAllLines(path, lines);
+        }
+
+        private static Dictionary<string, int> Values()
+        {
+            if (values != null) return values;
+            values = new Dictionary<string, int>();
+            if (!File.Exists(path)) return values;
+            foreach (var line in File.ReadAllLines(path))
+            {
+                string[] keyAndValue = line.Split('=');
+                values[keyAndValue[0]] = int.Parse(keyAndValue[1]);
+            }
+            return values;
+        }
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }

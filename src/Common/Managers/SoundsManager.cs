@@ -17,7 +17,7 @@ namespace Common.Managers
 		/// <param name="config">Sound config.</param>
 		public void PlaySound(SoundConfig config)
 		{
-			AudioSource audioSource = this.audioSources.Find(source => !source.isPlaying);
+			AudioSource audioSource = this.audioSources.Find(delegate (AudioSource source) { return !source.isPlaying; });
 
 			if (audioSource == null)
 			{

@@ -40,9 +40,8 @@ namespace Gameplay.Player
 
 		public void RotateTowardsHitPoint(Vector3 hitPoint)
 		{
-			// The transform's up vector keeps the camera from rolling while it turns toward the
-			// hit.
-			Quaternion rotation = Quaternion.LookRotation((hitPoint - this.transform.position).normalized, this.transform.up);
+			// The world's up vector keeps the camera from rolling while it turns toward the hit.
+			Quaternion rotation = Quaternion.LookRotation((hitPoint - this.transform.position).normalized, Vector3.up);
 			this.tapRotateModifier.StartLerpFromLastTargetTo(rotation);
 		}
 

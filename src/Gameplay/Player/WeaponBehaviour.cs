@@ -77,7 +77,7 @@ namespace Gameplay.Player
         public void FullInstantReload()
         {
             this.currentAmmo = ammoCapacity;
-            this.EndReloading();
+            this.reloading = false;
             this.UpdateAmmoUI();
         }
 
@@ -110,12 +110,11 @@ namespace Gameplay.Player
 		}
 
 		/// <summary>
-		/// Adds one round, up to ammoCapacity.
+		/// No upper bound is applied here, so ammo can rise above ammoCapacity.
 		/// </summary>
 		public void IncrementAmmo()
 		{
-			if (this.currentAmmo < this.ammoCapacity)
-				++this.currentAmmo;
+			++this.currentAmmo;
 			this.UpdateAmmoUI();
 		}
 

@@ -23,7 +23,7 @@ namespace Gameplay.Player
 		}
 
 		/// <summary>
-		/// Activates the child weapon with that name, deactivates the others, shows it fully
+		/// Activates the child weapon with that name afresh, deactivates the others, shows it fully
 		/// loaded, and shows the ammo indicators only for a weapon that reloads.
 		/// </summary>
 		/// <param name="weaponName">Weapon name.</param>
@@ -33,6 +33,8 @@ namespace Gameplay.Player
 			foreach (WeaponBehaviour weapon in this.GetComponentsInChildren<WeaponBehaviour>(true))
 			{
 				bool chosen = weapon.weaponName == weaponName;
+				// Switched off first, so the chosen weapon starts with a fresh animator.
+				weapon.gameObject.SetActive(false);
 				weapon.gameObject.SetActive(chosen);
 
 				if (chosen)

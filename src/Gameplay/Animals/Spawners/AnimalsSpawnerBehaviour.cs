@@ -32,6 +32,7 @@ namespace Gameplay.Animals.Spawners
             currentCurveStartTime = 0;
             currentCurveDuration = 1;
             currentCurveFactorAddition = 0;
+            firstCurveRandomized = false;
 
             foreach (Transform child in transform)
             {
