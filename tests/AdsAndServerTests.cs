@@ -21,8 +21,20 @@ namespace Tests
         readonly string model = Path.GetTempFileName();
         TcpListener server = Listen();
 
-        public AdsAndServerTests() { Console.SetOut(output); server.Stop(); }
-        public void Dispose() { server.Stop(); Console.SetOut(stdout); stdout.Write(output); HttpClient.DefaultProxy = proxy; File.Delete(model); }
+        public AdsAndServerTests()
+        {
+            Console.SetOut(output);
+            server.Stop();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            Console.SetOut(stdout);
+            stdout.Write(output);
+            HttpClient.DefaultProxy = proxy;
+            File.Delete(model);
+        }
 
         static TcpListener Listen()
         {
@@ -36,13 +48,27 @@ namespace Tests
         {
             File.WriteAllText(model, lines.Replace(' ', '\n'));
             var listener = server = Listen();
-            Task.Run(() => GameServer.Program.Serve(listener, model));
+            Task.Run(delegate { GameServer.Program.Serve(listener, model); });
         }
 
-        string Out => output.ToString();
-        string[] Stats => Out.Split('\n').Where(l => l.StartsWith("stats: ")).Select(l => l.Trim().Split(' ')[2]).OrderBy(s => s).ToArray();
-        static bool BannerShown => HZBannerAd.GetCurrentBannerDimensions(out _);
-        static float Bar => Play.Find("AmmoBar").GetComponent<RectTransform>().anchoredPosition.y;
+        string Out { get { return output.ToString(); } }
+        string[] Stats
+        {
+            get
+            {
+                var lines = Out.Split('\n').Where(delegate (string line) { return line.StartsWith("stats: "); });
+                return lines.Select(delegate (string line) { return line.Trim().Split(' ')[2]; }).OrderBy(delegate (string name) { return name; }).ToArray();
+            }
+        }
+        static bool BannerShown
+        {
+            get
+            {
+                Rect dimensions;
+                return HZBannerAd.GetCurrentBannerDimensions(out dimensions);
+            }
+        }
+        static float Bar { get { return Play.Find("AmmoBar").GetComponent<RectTransform>().anchoredPosition.y; } }
 
         static void Boot(Action setup)
         {
@@ -71,7 +97,7 @@ namespace Tests
         [Fact]
         public void LoadingLeavesOnAnyAdAndShowsDevelopersEachAdsState()
         {
-            Boot(() => Scenes.developer = HZInterstitialAd.failFetches = true);
+            Boot(delegate { Scenes.developer = HZInterstitialAd.failFetches = true; });
             Assert.Equal("Interstitials downloaded: True [fetch_failed]\nVideos downloaded: True [available]\nFalse True", Play.Text("DebugText"));
             Play.Do("wait 0.1");
             Assert.Equal("Title Screen", Play.State);
@@ -80,11 +106,11 @@ namespace Tests
         [Fact]
         public void LoadingWaitsOutFailedFetchesInRealTime()
         {
-            Boot(() => HZInterstitialAd.failFetches = HZVideoAd.failFetches = true);
+            Boot(delegate { HZInterstitialAd.failFetches = HZVideoAd.failFetches = true; });
             Gameplay.TimeManagerBehaviour.get.pause = true;
             Play.Do("wait 8.9");
             Assert.Equal("Loading Screen", Play.State);
-            Assert.DoesNotContain(EngineHost.sceneObjects, go => go.name == "DebugText");
+            Assert.DoesNotContain(EngineHost.sceneObjects, delegate (GameObject go) { return go.name == "DebugText"; });
             Play.Do("wait 0.2");
             Assert.Equal("Title Screen", Play.State);
         }
@@ -123,19 +149,10 @@ namespace Tests
         public void DebugAdsOnlyForDevelopersOpensTestSuite()
         {
             Title();
-            Assert.DoesNotContain(EngineHost.sceneObjects, go => go.name == "DebugAds");
+            Assert.DoesNotContain(EngineHost.sceneObjects, delegate (GameObject go) { return go.name == "DebugAds"; });
             Title(true);
             Play.Do("click DebugAds");
             Assert.Contains("[Heyzap] mediation test suite opened", Out);
-        }
-
-        [Fact]
-        public void GameplayBannerMovesRectsUpInCanvasUnits()
-        {
-            Play.Boot();
-            Play.Find("Canvas").GetComponent<Canvas>().scaleFactor = 2;
-            Round();
-            Assert.Equal(25, Bar);
         }
 
         [Fact]
@@ -147,10 +164,11 @@ namespace Tests
             Play.Do("click Return");
             Assert.Equal(0, Bar);
             HZBannerAd.failBanners = false;
+            Play.Find("Canvas").GetComponent<Canvas>().scaleFactor = 2;
             Play.Do("wait 4.9");
             Assert.False(BannerShown);
             Play.Do("wait 0.2");
-            Assert.Equal(50, Bar);
+            Assert.Equal(25, Bar); // the banner's 50 pixels in canvas units
             HZBannerAd.failBanners = true;
             Play.Do("click Pause");
             Play.Do("click Return");
@@ -172,7 +190,7 @@ namespace Tests
             Assert.True(!HZInterstitialAd.showing && HZInterstitialAd.IsAvailable());
             Assert.Equal(new[] { "AdClicked", "AdShown", "Init" }, Stats);
             Play.Do("click Return");
-            Assert.True(Play.Until(() => Play.State == "Game Over", 60));
+            Assert.True(Play.Until(delegate { return Play.State == "Game Over"; }, 60));
             Assert.True(HZInterstitialAd.showing);
         }
 
@@ -180,14 +198,21 @@ namespace Tests
         public void AdsNeedMinSessionsFollowProbabilityAndFallBackToVideos()
         {
             Serve("ad.pause.probability=0.5 ad.pause.minsessions=2");
-            Func<int> pauses = () => Enumerable.Range(0, 20).Count(i =>
+            Func<int> pauses = delegate
             {
-                Play.Do("click Pause");
-                bool shown = HZInterstitialAd.showing || HZVideoAd.showing;
-                Play.Do("back");
-                Play.Do("click Return");
+                int shown = 0;
+                for (int i = 0; i < 20; i++)
+                {
+                    Play.Do("click Pause");
+                    if (HZInterstitialAd.showing || HZVideoAd.showing)
+                    {
+                        shown++;
+                    }
+                    Play.Do("back");
+                    Play.Do("click Return");
+                }
                 return shown;
-            });
+            };
             Play.Boot();
             Round();
             Assert.Equal(0, pauses());
@@ -202,14 +227,16 @@ namespace Tests
         static string FirstRequest(bool debugBuild)
         {
             var listener = Listen();
-            var line = Task.Run(() =>
+            var line = Task.Run(delegate
             {
-                using var c = listener.AcceptTcpClient();
-                string request = new StreamReader(c.GetStream()).ReadLine();
-                c.GetStream().WriteByte(0); // an error, not a retry
-                return request;
+                using (var client = listener.AcceptTcpClient())
+                {
+                    string request = new StreamReader(client.GetStream()).ReadLine();
+                    client.GetStream().WriteByte(0); // an error, not a retry
+                    return request;
+                }
             });
-            Boot(() => EngineHost.debugBuild = debugBuild);
+            Boot(delegate { EngineHost.debugBuild = debugBuild; });
             listener.Stop();
             return line.Result;
         }
@@ -217,7 +244,7 @@ namespace Tests
         [Fact]
         public void SettingsFromReleaseOrStagingDefaultsWithoutServer()
         {
-            Func<string, string> get = host => "GET http://" + host + ".game-server.example/mosquito.holocaust/model HTTP/1.1";
+            Func<string, string> get = delegate (string host) { return "GET http://" + host + ".game-server.example/mosquito.holocaust/model HTTP/1.1"; };
             Assert.Equal(get("release"), FirstRequest(false));
             Assert.Equal(get("staging"), FirstRequest(true));
             Play.StartRound();

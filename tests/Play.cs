@@ -29,9 +29,18 @@ namespace Tests
         public static void StartRound(int seed = 1)
         {
             Boot(seed: seed);
+            StartRoundFromTitle();
+        }
+
+        /// <summary>Waits for the title screen and starts a round, past the tutorial.</summary>
+        public static void StartRoundFromTitle()
+        {
             Do("wait 1.5");
             Do("click Start");
-            if (State == "Tutorial") Do("click OK");
+            if (State == "Tutorial")
+            {
+                Do("click OK");
+            }
         }
 
         /// <summary>Runs a typed command of the example.</summary>
@@ -44,19 +53,24 @@ namespace Tests
         public static string State { get { return StateMachine.get.currentState.stateName; } }
 
         /// <summary>The active scene object of this name.</summary>
-        public static GameObject Find(string name) { return EngineHost.sceneObjects.First(go => go.name == name); }
+        public static GameObject Find(string name) { return EngineHost.sceneObjects.First(delegate (GameObject go) { return go.name == name; }); }
 
         /// <summary>The text of the active Text of this name.</summary>
         public static string Text(string name) { return Find(name).GetComponent<Text>().text; }
 
         /// <summary>Where an object shows on screen.</summary>
-        public static Vector2 ScreenPoint(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
+        public static Vector2 ScreenPoint(Component component) { return Camera.main.WorldToScreenPoint(component.transform.position); }
 
         /// <summary>Advances frames until the condition holds, at most the given seconds; whether it held.</summary>
         public static bool Until(System.Func<bool> condition, float seconds)
         {
             for (float end = Time.realtimeSinceStartup + seconds; !condition(); EngineHost.Frame())
-                if (Time.realtimeSinceStartup > end) return false;
+            {
+                if (Time.realtimeSinceStartup > end)
+                {
+                    return false;
+                }
+            }
             return true;
         }
     }

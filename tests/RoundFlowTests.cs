@@ -15,8 +15,8 @@ namespace Tests
 {
     public class RoundFlowTests
     {
-        static bool Shown(string name) { return EngineHost.sceneObjects.Any(g => g.name == name); }
-        static T[] All<T>() where T : Component { return EngineHost.sceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }
+        static bool Shown(string name) { return EngineHost.sceneObjects.Any(delegate (GameObject go) { return go.name == name; }); }
+        static T[] All<T>() where T : Component { return EngineHost.sceneObjects.Select(delegate (GameObject go) { return go.GetComponent<T>(); }).Where(delegate (T component) { return component != null; }).ToArray(); }
         static WeaponBehaviour Weapon { get { return PlayerBehaviour.get.weaponController.currentWeaponBehaviour; } }
         static Vector3 PlayerAt { get { return PlayerBehaviour.get.transform.position; } }
         static float TitleY { get { return Play.Find("Title").GetComponent<RectTransform>().anchoredPosition.y; } }
@@ -26,8 +26,16 @@ namespace Tests
             var model = typeof(MosquitoHolocaustModel).GetField("safeModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MosquitoHolocaustModel.get);
             ((SafeModel)model).settings.TrySet("ad." + id + ".probability", "1");
         }
-        static void Die() { PlayerBehaviour.get.Die(); Play.Do("wait 0.1"); }
-        static void Restart() { Play.Do("click Continue"); Play.Do("wait 1.5"); Play.Do("click Start"); if (Play.State == "Tutorial") Play.Do("click OK"); }
+        static void Die()
+        {
+            PlayerBehaviour.get.Die();
+            Play.Do("wait 0.1");
+        }
+        static void Restart()
+        {
+            Play.Do("click Continue");
+            Play.StartRoundFromTitle();
+        }
 
         [Fact]
         public void StartBeginsARoundAtAnotherRandomLocationWithTheTutorialOnTheFirstThree()
@@ -40,7 +48,11 @@ namespace Tests
                 SessionInfo.animalsKilled = 7;
                 Play.Do("click Start");
                 Assert.Equal(round <= 3 ? "Tutorial" : "Gameplay", Play.State);
-                if (round <= 3) { Assert.True(Shown("Black")); Play.Do("click OK"); }
+                if (round <= 3)
+                {
+                    Assert.True(Shown("Black"));
+                    Play.Do("click OK");
+                }
                 Assert.Equal("Gameplay", Play.State);
                 var location = Assert.Single(All<LocationBehaviour>());
                 Assert.NotEqual(last, last = location.locationName);
@@ -87,7 +99,7 @@ namespace Tests
             Play.StartRound();
             AdOn("game.over");
             SessionInfo.animalsKilled = 4;
-            Assert.True(Play.Until(() => Play.State == "Game Over", 120));
+            Assert.True(Play.Until(delegate { return Play.State == "Game Over"; }, 120));
             var camera = PlayerBehaviour.get.cameraModifiers;
             Assert.True(camera.deathShakeModifier.enabled && camera.deathConstRotateModifier.enabled);
             Assert.Equal(("4", 4), (Play.Text("Score"), PlayerPrefs.GetInt("bestScore", 0)));
@@ -119,7 +131,10 @@ namespace Tests
         public void ARoundAfterDyingMidReloadStartsWithSixRounds()
         {
             Play.StartRound();
-            for (int i = 0; i < 6; i++) Play.Do("tap 640 300");
+            for (int i = 0; i < 6; i++)
+            {
+                Play.Do("tap 640 300");
+            }
             Die();
             Restart();
             Play.Do("wait 3");
@@ -133,7 +148,7 @@ namespace Tests
         public void LocationSceneLoadsMainSceneAndPlaysAtItsLocation()
         {
             Play.Boot("Lake");
-            Assert.True(Play.Until(() => Play.State == "Gameplay", 2));
+            Assert.True(Play.Until(delegate { return Play.State == "Gameplay"; }, 2));
             var lake = Assert.Single(All<LocationBehaviour>());
             Assert.Equal(("Lake", lake.playerPosition, 6u), (lake.name, PlayerAt, Weapon.currentAmmo));
             Assert.True(Play.Find("Ducks").GetComponent<AnimalsSpawnerBehaviour>().enabled);
@@ -145,9 +160,9 @@ namespace Tests
             Play.StartRound();
             LocationLoaderBehaviour.get.DebugLoadLocation(2);
             Assert.Equal(new Vector3(1, 2, 0), PlayerAt);
-            Assert.Contains(All<LocationBehaviour>(), l => l.name == "Tatra(Clone)");
+            Assert.Contains(All<LocationBehaviour>(), delegate (LocationBehaviour location) { return location.name == "Tatra(Clone)"; });
             Play.Boot("Lake");
-            Play.Until(() => Play.State == "Gameplay", 2);
+            Play.Until(delegate { return Play.State == "Gameplay"; }, 2);
             LocationLoaderBehaviour.get.loadFromCurrentScene = true;
             Die();
             Restart();
