@@ -148,8 +148,10 @@ namespace Tests
         [Fact]
         public void DebugAdsOnlyForDevelopersOpensTestSuite()
         {
-            Title();
-            Assert.DoesNotContain(EngineHost.sceneObjects, delegate (GameObject go) { return go.name == "DebugAds"; });
+            Play.Boot();
+            Play.Do("wait 0.02");
+            Play.Do("click DebugAds");
+            Assert.DoesNotContain("test suite opened", Out);
             Title(true);
             Play.Do("click DebugAds");
             Assert.Contains("[Heyzap] mediation test suite opened", Out);

@@ -233,6 +233,8 @@ namespace Tests
             var stampedeTimes = new List<float>();
             var stampedeSides = new List<float>();
             var duckTimes = new List<float>();
+            var weavingHeights = new List<float>();
+            AnimalBehaviour weaving = null;
             AnimalBehaviour[] stampedeBefore = Live("Stampede"), ducksBefore = Live("Ducks");
             Play.Do("hold 640 600");
             for (; Time.time < start + 9; EngineHost.Frame())
@@ -248,6 +250,11 @@ namespace Tests
                 }
                 stampedeBefore = Live("Stampede");
                 ducksBefore = Live("Ducks");
+                weaving = weaving ?? stampedeBefore.FirstOrDefault();
+                if (weaving != null && weaving.enabled && Time.time < start + 3)
+                {
+                    weavingHeights.Add(weaving.transform.position.y);
+                }
                 if (flash.isPlaying && !firing)
                 {
                     shots++;
@@ -261,6 +268,7 @@ namespace Tests
             Assert.InRange(stampedeTimes.Count, 18, 23);
             Assert.All(stampedeTimes, delegate (float time) { Assert.InRange(time, 0, 5.05f); });
             Assert.All(stampedeSides, delegate (float side) { Assert.InRange(side, 49, 51); });
+            Assert.All(Gaps(weavingHeights).Skip(1), delegate (float step) { Assert.InRange(step, -0.5f, 0.5f); }); // weaves, no jumps
             Assert.DoesNotContain(duckTimes, delegate (float time) { return time < 5; });
             Assert.Contains(duckTimes, delegate (float time) { return time > 5; });
             Assert.InRange(shots, 31, 34); // every 0.25 s for 8.5 s
@@ -289,14 +297,14 @@ namespace Tests
             var heights = new float[200];
             for (int i = 0; i < 200; i++)
             {
-                var offset = path.GetPositionByDistance(i / 20f) - new Vector3(1 + i / 20f, 1, 1);
+                var offset = path.GetPositionByDistance(i / 2f) - new Vector3(1 + i / 2f, 1, 1);
                 Assert.True(Math.Abs(offset.x) + Math.Abs(offset.z) < 1e-3);
                 heights[i] = offset.y;
             }
             Assert.InRange(heights.Max() - heights.Min(), 3.9f, 4.01f);
-            for (int i = 0; i < 180; i++)
+            for (int i = 0; i < 176; i++)
             {
-                Assert.Equal(heights[i], heights[i + 20], 2); // a wave a metre
+                Assert.Equal(heights[i], heights[i + 24], 2); // a wave every 12 m, as the scene sets it
             }
         }
 

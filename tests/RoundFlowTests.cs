@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Common.Model;
@@ -61,7 +63,9 @@ namespace Tests
                 Assert.True(Play.Find("Ducks").GetComponent<AnimalsSpawnerBehaviour>().enabled);
                 Assert.False(Play.Find("Stampede").GetComponent<AnimalsSpawnerBehaviour>().enabled);
                 Assert.Equal(("Shotgun", 6u, 0u, "0"), (Weapon.weaponName, Weapon.currentAmmo, SessionInfo.animalsKilled, Play.Text("Points")));
-                Play.Do("wait 3");
+                Play.Do("wait 1.9");
+                Assert.Empty(All<AnimalBehaviour>()); // every round begins at a duck every 2 s
+                Play.Do("wait 1.1");
                 Assert.NotEmpty(All<AnimalBehaviour>());
                 Die();
                 Play.Do("click Continue");
@@ -108,6 +112,14 @@ namespace Tests
             Play.Do("click Continue");
             Assert.Equal(("Title Screen", "4", 560f), (Play.State, Play.Text("BestScore"), TitleY));
             Assert.False(camera.deathConstRotateModifier.enabled);
+            // The next start of the game shows the best too; the game's server is refused.
+            var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Example.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+            start.Environment["http_proxy"] = "http://127.0.0.1:9";
+            var game = Process.Start(start);
+            game.StandardInput.WriteLine("wait 0.1");
+            game.StandardInput.WriteLine("look");
+            game.StandardInput.WriteLine("quit");
+            Assert.Contains("BestScore: 4", game.StandardOutput.ReadToEnd());
         }
 
         [Fact]
@@ -137,11 +149,13 @@ namespace Tests
             }
             Die();
             Restart();
-            Play.Do("wait 3");
             Assert.Equal(6u, Weapon.currentAmmo);
-            Play.Do("tap 640 300");
-            Play.Do("wait 2");
-            Assert.Equal(5u, Weapon.currentAmmo);
+            for (uint left = 5; left >= 3; left--)
+            {
+                Play.Do("tap 640 300");
+                Play.Do("wait 0.5");
+                Assert.Equal(left, Weapon.currentAmmo);
+            }
         }
 
         [Fact]

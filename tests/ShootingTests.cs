@@ -47,9 +47,17 @@ namespace Tests
             Assert.Equal(new[] { "ammoOn", "ammoOn", "ammoOn", "ammoOn", "ammoOn", "ammoOff" }, GameplayState.ammoUIGameObjects.Select(delegate (Image image) { return image.sprite.name; }));
             Assert.Equal("1", Play.Text("Points"));
             Assert.True(Trigger(GameplayState.pointsText, "Bump"));
-            Play.Do("wait 0.5");
+            Play.Do("wait 0.14");
+            Assert.True(OffAim(aim) < 15, "the shake keeps the turn: " + OffAim(aim));
+            Play.Do("wait 0.36");
             Assert.True(OffAim(aim) < 5);
             Assert.True(Quaternion.Angle(Quaternion.identity, PlayerBehaviour.get.weaponController.transform.localRotation) > 5);
+            for (int i = 0; i < 20; i++)
+            {
+                Play.Do(i % 2 == 0 ? "tap 100 650" : "tap 1180 80");
+                Play.Do("wait 0.3");
+            }
+            Assert.InRange(Camera.main.transform.right.y, -0.2f, 0.2f); // no roll builds up
         }
 
         [Fact]
