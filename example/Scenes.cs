@@ -160,7 +160,6 @@ namespace Example
 
             var title = State<TitleScreenStateBehaviour>(ui, "Title Screen");
             title.seeOtherGamesURLAndroid = "market://search?q=pub:duck-games";
-            title.seeOtherGamesURLiOS = "itms-apps://itunes.apple.com/developer/duck-games";
             title.goToDisableWhenNoBest = Make("Best", title.transform);
             title.bestScoreText = Text("BestScore", title.goToDisableWhenNoBest.transform, 640, 420, "");
             title.titleRect = Image("Title", title.transform, 640, 0, 600, 200).GetComponent<RectTransform>();

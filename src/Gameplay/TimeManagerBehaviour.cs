@@ -120,10 +120,6 @@ namespace Gameplay
 		/// </summary>
 		public bool pause
 		{
-			get
-			{
-				return this.paused;
-			}
 			set
 			{
 				this.paused = value;

@@ -50,8 +50,8 @@ namespace GameServer
 
 					if (request.Length == 3 && request[0] == "GET")
 					{
-						// Proxy form (http://host/game/model) or origin form (/game/model).
-						string target = request[1].StartsWith("/") ? request[1] : new Uri(request[1]).PathAndQuery;
+						// Proxy form (http://host/game/model).
+						string target = new Uri(request[1]).PathAndQuery;
 						string[] pathAndQuery = target.Split('?', 2);
 						string[] path = pathAndQuery[0].Trim('/').Split('/');
 						string query = pathAndQuery.Length == 2 ? pathAndQuery[1] : "";

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Heyzap
 {
-	/// <summary>Tells what happened to an ad: "available", "fetch_failed", "show", "click", "hide", "failed",
+	/// <summary>Tells what happened to an ad: "available", "fetch_failed", "show", "click", "hide",
 	/// "loaded" or "error"; tag is the tag the ad was shown with.</summary>
 	public delegate void AdDisplayListener(string adState, string tag);
 
@@ -69,13 +69,6 @@ namespace Heyzap
 		{
 			this.tag = tag;
 
-			if (!this.available)
-			{
-				Debug.Log("[Heyzap] " + this.kind + " not available (" + tag + ")");
-				this.Tell("failed");
-				return;
-			}
-
 			this.available = false;
 			this.showing = true;
 			Debug.Log("[Heyzap] " + this.kind + " shown (" + tag + ")");
@@ -121,7 +114,7 @@ namespace Heyzap
 		public static bool IsAvailable() { return ad.available; }
 		public static void Show(string tag) { ad.Show(tag); }
 
-		/// <summary>Test and host hook: the player clicks the interstitial shown.</summary>
+		/// <summary>Test hook: the player clicks the interstitial shown.</summary>
 		public static void Click() { ad.Click(); }
 	}
 
@@ -140,9 +133,6 @@ namespace Heyzap
 		public static void Fetch() { ad.Fetch(); }
 		public static bool IsAvailable() { return ad.available; }
 		public static void Show(string tag) { ad.Show(tag); }
-
-		/// <summary>Test and host hook: the player clicks the video shown.</summary>
-		public static void Click() { ad.Click(); }
 	}
 
 	/// <summary>Banner ads, 320x50 pixels.</summary>

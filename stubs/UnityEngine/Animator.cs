@@ -36,7 +36,7 @@ namespace UnityEngine
             return this;
         }
 
-        /// <summary>From a state (null: any other state) to another, on a trigger or an int parameter above 0.</summary>
+        /// <summary>From a state to another, on a trigger or an int parameter above 0.</summary>
         public RuntimeAnimatorController AddTransition(string from, string parameter, string to)
         {
             this.transitions.Add(new[] { from, parameter, to });
@@ -87,7 +87,7 @@ namespace UnityEngine
             float step = deltaTime * this.speed;
             if (!this.enabled || controller == null || !(step > 0)) return;
             if (this.state == null) this.state = controller.entry;
-            foreach (var t in controller.transitions.Where(t => (t[0] ?? this.state) == this.state && t[2] != this.state))
+            foreach (var t in controller.transitions.Where(t => t[0] == this.state && t[2] != this.state))
             {
                 if (this.triggers.Remove(t[1]) || this.GetInteger(t[1]) > 0)
                 {

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static float timeScale = 1;
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     /// <summary>Logging to the console.</summary>
     public static class Debug
@@ -61,10 +61,7 @@ namespace UnityEngine
     }
 
     /// <summary>A scene load in progress.</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return !Application.isLoadingLevel; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     /// <summary>Assets the host registered by path.</summary>
     public static class Resources
@@ -106,7 +103,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { LandscapeLeft, AutoRotation }
 
     /// <summary>A landscape phone screen of 1280 by 720 pixels.</summary>
     public static class Screen
@@ -119,7 +116,7 @@ namespace UnityEngine
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>One finger on the screen.</summary>
     public struct Touch
@@ -294,7 +291,7 @@ namespace UnityEngine
     }
 
     /// <summary>An HTTP GET (through the environment's proxy); a coroutine can yield it.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW
     {
         private readonly Task task;
 
@@ -302,7 +299,6 @@ namespace UnityEngine
         public string text { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return this.task.IsCompleted; } }
-        public override bool keepWaiting { get { return !this.isDone; } }
 
         public WWW(string url)
         {

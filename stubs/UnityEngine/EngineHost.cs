@@ -255,18 +255,6 @@ namespace UnityEngine
             scene.Remove(go);
         }
 
-        internal static void DestroyComponent(Component c)
-        {
-            if (c is MonoBehaviour mb && mb.awoken)
-            {
-                if (mb.enabled && c.gameObject.activeInHierarchy) Send(mb, "OnDisable");
-                mb.StopAllCoroutines();
-                Send(mb, "OnDestroy");
-            }
-            c.destroyed = true;
-            c.gameObject.components.Remove(c);
-        }
-
         /// <summary>Runs a coroutine to its next yield and notes what it waits for.</summary>
         internal static void Resume(Coroutine co)
         {
@@ -293,9 +281,7 @@ namespace UnityEngine
             switch (co.waitFor)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeAt;
-                case Coroutine other: return other.done;
                 case WWW www: www.Wait(); return true;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
                 default: return true;
             }
         }

@@ -11,27 +11,15 @@ public struct Vector2
     public float x, y;
 
     public Vector2(float x, float y) { this.x = x; this.y = y; }
-    public static Vector2 zero => new Vector2(0, 0);
     public static Vector2 up => new Vector2(0, 1);
     public static Vector2 right => new Vector2(1, 0);
 
-    public float sqrMagnitude => x * x + y * y;
-    public float magnitude => MathF.Sqrt(sqrMagnitude);
-    public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
-    public override bool Equals(object other) => other is Vector2 v && x == v.x && y == v.y;
-    public override int GetHashCode() => HashCode.Combine(x, y);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 }
 
@@ -98,9 +86,6 @@ public struct Quaternion
     // Applied z first, then x, then y.
     public static Quaternion Euler(float x, float y, float z) =>
         AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-    public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
-    public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
     {
@@ -173,7 +158,6 @@ public struct Quaternion
 public static class Mathf
 {
     public const float PI = (float)Math.PI;
-    public const float Infinity = float.PositiveInfinity;
     public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
 
@@ -182,11 +166,9 @@ public static class Mathf
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0, length);
     public static float Sin(float f) => MathF.Sin(f);
-    public static float Cos(float f) => MathF.Cos(f);
     public static float Tan(float f) => MathF.Tan(f);
     public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-    public static float Acos(float f) => MathF.Acos(f);
     public static float Abs(float f) => Math.Abs(f);
     public static float Min(float a, float b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;

@@ -41,12 +41,10 @@ namespace UnityEngine
             return (T)Cloner.Clone(original);
         }
 
-        /// <summary>Destroys a GameObject with its children, or one component.</summary>
+        /// <summary>Destroys a GameObject with its children.</summary>
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) EngineHost.DestroyGameObject(go);
-            else if (obj is Component c && !c.destroyed) EngineHost.DestroyComponent(c);
-            else if (!ReferenceEquals(obj, null)) obj.destroyed = true;
         }
 
         /// <summary>The first component of type T on an active scene object.</summary>
@@ -76,8 +74,6 @@ namespace UnityEngine
 
         /// <summary>The layer index (see LayerMask).</summary>
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -233,7 +229,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A running coroutine; yielding one waits for it to end.</summary>
+    /// <summary>A running coroutine.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -245,15 +241,6 @@ namespace UnityEngine
 
     /// <summary>Base of what a coroutine can yield.</summary>
     public class YieldInstruction { }
-
-    /// <summary>Waits while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return this.keepWaiting; }
-        public void Reset() { }
-    }
 
     /// <summary>Waits the given seconds of scaled time.</summary>
     public sealed class WaitForSeconds : YieldInstruction
@@ -274,7 +261,7 @@ namespace UnityEngine
     {
         internal static Object Clone(Object original)
         {
-            var root = original is Component comp ? comp.gameObject : (GameObject)original;
+            var root = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             EngineHost.loading++;
             GameObject copy;
@@ -312,7 +299,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly)
                         yield return f;
         }
 
@@ -348,19 +335,7 @@ namespace UnityEngine
                 copy = result;
                 return true;
             }
-            if (value is IList list && type.IsGenericType)
-            {
-                var result = (IList)Activator.CreateInstance(type);
-                foreach (var element in list)
-                {
-                    object item;
-                    TryCopy(element, map, out item);
-                    result.Add(item);
-                }
-                copy = result;
-                return true;
-            }
-            if (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type))
+            if (type.IsSerializable)
             {
                 copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, map);

@@ -59,7 +59,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return this.collider == null ? null : this.collider.transform; } }
     }
 
     /// <summary>Layer names and masks, on one table of 32 names.</summary>
@@ -80,14 +79,12 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { VelocityChange }
 
     /// <summary>Raycasts against the enabled box colliders of active objects.</summary>
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~4;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
             bool hit = false;
@@ -103,13 +100,8 @@ namespace UnityEngine
             return hit;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            if (direction.sqrMagnitude == 0)
-            {
-                hitInfo = new RaycastHit();
-                return false;
-            }
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
     }
@@ -126,19 +118,18 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return this.transform.position; }
-            set { this.transform.position = value; }
         }
 
         public void MovePosition(Vector3 position) { this.transform.position = position; }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            this.velocity += mode == ForceMode.VelocityChange ? force : force * Time.fixedDeltaTime;
+            this.velocity += force;
         }
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddTorque(Vector3 torque, ForceMode mode)
         {
-            this.angularVelocity += mode == ForceMode.VelocityChange ? torque : torque * Time.fixedDeltaTime;
+            this.angularVelocity += torque;
         }
 
         internal void Step(float dt)

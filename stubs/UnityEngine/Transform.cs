@@ -15,11 +15,10 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        /// <summary>The parent, or null at the root; setting it keeps the world position.</summary>
+        /// <summary>The parent, or null at the root.</summary>
         public Transform parent
         {
             get { return this.parentTransform; }
-            set { this.SetParent(value, true); }
         }
 
         /// <summary>World position.</summary>
@@ -78,7 +77,7 @@ namespace UnityEngine
         }
 
         /// <summary>Moves under a new parent, keeping the world position and rotation if asked.</summary>
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        public void SetParent(Transform newParent, bool worldPositionStays)
         {
             var go = this.gameObject;
             bool wasActive = go.activeInHierarchy;

@@ -9,11 +9,6 @@ namespace Common.Model
 	public class ModelDescription
 	{
 		/// <summary>
-		/// The model's version.
-		/// </summary>
-		public int version { get; private set; }
-
-		/// <summary>
 		/// The type of each key.
 		/// </summary>
 		internal Dictionary<string, ModelValueType> types = new Dictionary<string, ModelValueType>();
@@ -25,7 +20,6 @@ namespace Common.Model
 
 		public ModelDescription(int version)
 		{
-			this.version = version;
 		}
 
 		/// <summary>

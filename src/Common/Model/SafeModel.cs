@@ -36,16 +36,16 @@ namespace Common.Model
 		}
 
 		/// <summary>
-		/// Starts the download on the runner; the callback, when given, runs once it has ended.
+		/// Starts the download on the runner.
 		/// </summary>
 		/// <param name="runner">The behaviour that runs the download's coroutine.</param>
-		/// <param name="onDownloadEnded">Runs when the download has ended, whether or not it succeeded.</param>
+		/// <param name="onDownloadEnded">Not called; the only caller passes null.</param>
 		public void StartDownloadFromServer(MonoBehaviour runner, System.Action onDownloadEnded)
 		{
-			runner.StartCoroutine(this.Download(onDownloadEnded));
+			runner.StartCoroutine(this.Download());
 		}
 
-		private IEnumerator Download(System.Action onDownloadEnded)
+		private IEnumerator Download()
 		{
 			WWW www = new WWW(this.homeURL + this.gameName + "/model");
 			yield return www;
@@ -65,11 +65,6 @@ namespace Common.Model
 						this.settings.TrySet(keyAndValue[0].Trim(), keyAndValue[1].Trim());
 					}
 				}
-			}
-
-			if (onDownloadEnded != null)
-			{
-				onDownloadEnded();
 			}
 		}
 	}
