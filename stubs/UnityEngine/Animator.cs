@@ -87,7 +87,7 @@ namespace UnityEngine
             float step = deltaTime * this.speed;
             if (!this.enabled || controller == null || !(step > 0)) return;
             if (this.state == null) this.state = controller.entry;
-            foreach (var t in controller.transitions.Where(t => t[0] == this.state && t[2] != this.state))
+            foreach (var t in controller.transitions.Where(delegate (string[] transition) { return transition[0] == this.state && transition[2] != this.state; }))
             {
                 if (this.triggers.Remove(t[1]) || this.GetInteger(t[1]) > 0)
                 {

@@ -28,7 +28,7 @@ namespace UnityEngine
         public static bool debugBuild;
 
         /// <summary>The active objects of the scene, in the order they were made.</summary>
-        public static IEnumerable<GameObject> sceneObjects { get { return scene.Where(go => go.activeInHierarchy).ToArray(); } }
+        public static IEnumerable<GameObject> sceneObjects { get { return scene.Where(delegate (GameObject go) { return go.activeInHierarchy; }).ToArray(); } }
 
         /// <summary>Registers the builder of a scene: it makes the scene's objects, as the scene file would hold them.</summary>
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -42,7 +42,7 @@ namespace UnityEngine
 
         private static void ClearScene()
         {
-            foreach (var go in scene.Where(go => go.transform.parent == null).ToArray()) DestroyGameObject(go);
+            foreach (var go in scene.Where(delegate (GameObject go) { return go.transform.parent == null; }).ToArray()) DestroyGameObject(go);
             scene.Clear();
             coroutines.Clear();
             pendingLoads.Clear();
@@ -54,7 +54,7 @@ namespace UnityEngine
             loading++;
             try { scenes[name](); }
             finally { loading--; }
-            foreach (var go in scene.Skip(first).Where(go => go.transform.parent == null).ToArray())
+            foreach (var go in scene.Skip(first).Where(delegate (GameObject go) { return go.transform.parent == null; }).ToArray())
                 if (go.activeInHierarchy) ActivateTree(go);
         }
 
@@ -141,7 +141,7 @@ namespace UnityEngine
                 if (!co.done && (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy)) co.done = true;
                 if (!co.done && Ready(co)) Resume(co);
             }
-            coroutines.RemoveAll(co => co.done);
+            coroutines.RemoveAll(delegate (Coroutine coroutine) { return coroutine.done; });
             foreach (var animator in Components<Animator>()) animator.Advance(Time.deltaTime);
             SendAll("OnGUI");
             Input.Clear();
@@ -149,7 +149,7 @@ namespace UnityEngine
 
         internal static IEnumerable<T> Components<T>()
         {
-            return scene.ToArray().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>().ToArray());
+            return scene.ToArray().Where(delegate (GameObject go) { return go.activeInHierarchy; }).SelectMany(delegate (GameObject go) { return go.components.OfType<T>().ToArray(); });
         }
 
         private static bool Runs(MonoBehaviour mb)

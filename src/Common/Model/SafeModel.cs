@@ -39,7 +39,7 @@ namespace Common.Model
 		/// Starts the download on the runner.
 		/// </summary>
 		/// <param name="runner">The behaviour that runs the download's coroutine.</param>
-		/// <param name="onDownloadEnded">Not called; the only caller passes null.</param>
+		/// <param name="onDownloadEnded">Unused: the game passes null.</param>
 		public void StartDownloadFromServer(MonoBehaviour runner, System.Action onDownloadEnded)
 		{
 			runner.StartCoroutine(this.Download());
