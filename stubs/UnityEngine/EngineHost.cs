@@ -278,12 +278,11 @@ namespace UnityEngine
 
         private static bool Ready(Coroutine co)
         {
-            switch (co.waitFor)
-            {
-                case WaitForSeconds _: return Time.time >= co.resumeAt;
-                case WWW www: www.Wait(); return true;
-                default: return true;
-            }
+            if (co.waitFor is WaitForSeconds)
+                return Time.time >= co.resumeAt;
+            if (co.waitFor is WWW www)
+                www.Wait();
+            return true;
         }
     }
 }
