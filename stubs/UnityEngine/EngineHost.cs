@@ -99,8 +99,8 @@ namespace UnityEngine
             time = fixedTime = 0;
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
             Time.timeScale = 1;
-            PlayerPrefs.values = new Dictionary<string, int>();
             System.IO.File.Delete(PlayerPrefs.path);
+            PlayerPrefs.values = null;
             resources.Clear();
             debugBuild = false;
             Input.Clear();
