@@ -67,6 +67,8 @@ namespace Tests
                 Assert.Empty(All<AnimalBehaviour>()); // every round begins at a duck every 2 s
                 Play.Do("wait 1.1");
                 Assert.NotEmpty(All<AnimalBehaviour>());
+                PowerupsManagerBehaviour.get.StartPowerup(PowerupsManagerBehaviour.PowerupType.STAMPEDE);
+                Assert.True(Play.Find("Stampede").GetComponent<AnimalsSpawnerBehaviour>().enabled); // a stampede cut short by dying does not hold back the next
                 Die();
                 Play.Do("click Continue");
                 Play.Do("wait 1.5");

@@ -114,6 +114,10 @@ namespace Tests
                 Assert.Equal(4u, Weapon.currentAmmo);
                 Assert.True(CameraModifiers.tapScreenShakeModifier.enabled);
                 Assert.Single(All("hitSmoke"));
+                Stampede();
+                Play.Do("hold 640 715");
+                Play.Do("wait 0.5");
+                Play.Do("release");
                 Assert.Empty(errors);
             }
             finally

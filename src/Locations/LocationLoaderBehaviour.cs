@@ -49,6 +49,7 @@ namespace Locations
 
 		public void DebugLoadLocation(int locationIndex)
 		{
+			DestroyLocation();
 			InstantiateLocation(locationIndex);
 			if(currentLocationBehaviour != null)
 				currentLocationBehaviour.Initialize();

@@ -21,6 +21,9 @@ namespace UnityEngine
 
     public enum LogType { Error, Warning, Log, Exception }
 
+    /// <summary>The platforms a build can run on.</summary>
+    public enum RuntimePlatform { Android, IPhonePlayer }
+
     /// <summary>Logging to the console.</summary>
     public static class Debug
     {
@@ -35,6 +38,9 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>The stand-in plays as an Android phone.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>Every message logged.</summary>
         public static event LogCallback logMessageReceived;

@@ -182,8 +182,8 @@ namespace GameUI.States
 		{
 			if (this.active)
 			{
-				// Only the Android link is opened, on every platform.
-				Application.OpenURL(this.seeOtherGamesURLAndroid);
+				// The link for the platform the game runs on.
+				Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? this.seeOtherGamesURLiOS : this.seeOtherGamesURLAndroid);
 				MonoBehaviourSingleton<MosquitoHolocaustStats>.get.SeeOtherGamesClicked();
 			}
 		}

@@ -16,7 +16,7 @@ namespace Gameplay.Player
 		{
 			// Rolls the base rotation by angle degrees about its own forward axis; computed once,
 			// Update leaves it unchanged.
-			this.currentRotation = this.baseRotation * Quaternion.AngleAxis(this.angle, this.baseRotation * Vector3.forward);
+			this.currentRotation = this.baseRotation * Quaternion.AngleAxis(this.angle, Vector3.forward);
 		}
 
 		public override void Update(float time)

@@ -77,7 +77,7 @@ namespace Gameplay.Player
         public void FullInstantReload()
         {
             this.currentAmmo = ammoCapacity;
-            this.reloading = false;
+            this.EndReloading();
             this.UpdateAmmoUI();
         }
 

@@ -22,10 +22,11 @@ namespace Gameplay.Animals.Spawners
 
         /// <summary>
         /// Finds the spawners under this object again each time, then resets them and leaves all of
-        /// them disabled until StartSpawning.
+        /// them disabled until StartSpawning, with no stampede running.
         /// </summary>
         public void FullRestart()
         {
+            stampedeActive = false;
             MonoBehaviourSingleton<DeadAnimalsControllerBehaviour>.get.DespawnAll();
             MonoBehaviourSingleton<DecalsControllerBehaviour>.get.DespawnAll();
 
