@@ -73,11 +73,9 @@ namespace Gameplay.Animals
                 }
                 else if (fallingAnimals.Count > 0)
                 {
-                    var temp = fallingAnimals[0];
-                    if (temp.animator != null)
+                    if (fallingAnimals[0].animator != null)
                     {
-                        var tempA = fallingAnimals[0];
-                        if (tempA.animator.gameObject != null)
+                        if (fallingAnimals[0].animator.gameObject != null)
                         {
                             fallingAnimals[0].animator.gameObject.Despawn();
                         }
@@ -94,9 +92,9 @@ namespace Gameplay.Animals
         /// </summary>
         public void DespawnAll()
         {
-            foreach(var aninamlInfo in fallingAnimals)
+            foreach(var animalInfo in fallingAnimals)
             {
-                aninamlInfo.animator.gameObject.Despawn();
+                animalInfo.animator.gameObject.Despawn();
             }
             foreach (var animalGO in deadAnimals)
             {
