@@ -80,7 +80,7 @@ namespace Locations
 				}
 				locationPrefabs.Add(key, locationPrefab);
 			}
-			var instantiated = Instantiate(locationPrefab) as GameObject;
+			var instantiated = Instantiate(locationPrefab);
 			// Null when the prefab has no LocationBehaviour; callers then skip Initialize.
 			currentLocationBehaviour = instantiated.GetComponent<LocationBehaviour>();
 		}

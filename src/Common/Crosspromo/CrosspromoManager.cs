@@ -22,7 +22,7 @@ namespace Common.Crosspromo
 		public void TryToShowIconAt(RectTransform pivot)
 		{
 			this.DisposeRunningInstance();
-			this.runningInstance = Instantiate(this.iconPrefab) as GameObject;
+			this.runningInstance = Instantiate(this.iconPrefab);
 			this.runningInstance.transform.SetParent(pivot, false);
 		}
 

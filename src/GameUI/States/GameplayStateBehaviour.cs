@@ -253,7 +253,7 @@ namespace GameUI.States
 		/// </summary>
 		public void BumpPointsText()
 		{
-			pointsTextAnimator.GetComponent<Animator>().SetTrigger("Bump");
+			pointsTextAnimator.SetTrigger("Bump");
 		}
 
 		/// <summary>

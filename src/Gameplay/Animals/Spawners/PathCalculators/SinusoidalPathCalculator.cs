@@ -57,7 +57,7 @@ namespace Gameplay.Animals.Spawners.PathCalculators
             // Maps distance to a phase in radians. With sinLength 1, distance 2.25 gives 0.25 ×
             // 2π.
             distance = Mathf.Repeat(distance, sinLength) / sinLength * 2 * Mathf.PI;
-            result += Vector3.up * sinMultiplier * (float)Mathf.Sin(distance + randomOffset);
+            result += Vector3.up * sinMultiplier * Mathf.Sin(distance + randomOffset);
 
             return result;
         }
