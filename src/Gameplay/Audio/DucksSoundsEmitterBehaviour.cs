@@ -27,11 +27,11 @@ namespace Gameplay.Audio
                 if (lastAnimalsOnScreen != SessionInfo.animalsOnScreen)
                 {
                     lastAnimalsOnScreen = SessionInfo.animalsOnScreen;
-                    var currentSpawnRatePerSecond = playsPerSecondPerDuck.Evaluate(lastAnimalsOnScreen);
+                    var currentPlaysPerSecond = playsPerSecondPerDuck.Evaluate(lastAnimalsOnScreen);
 
-                    if (currentSpawnRatePerSecond > 0)
+                    if (currentPlaysPerSecond > 0)
                     {
-                        delayFrom = 1 / currentSpawnRatePerSecond;
+                        delayFrom = 1 / currentPlaysPerSecond;
                         // With rate 0.5/s the delay is drawn from 2 to 2.7 s.
                         delayTo = delayFrom * randomnessMultiplier;
                     }

@@ -51,13 +51,13 @@ namespace Gameplay.Animals.Spawners
             }
 
             // Retries until the index differs from the last one. With two or more paths this ends.
-            int lastNextIndex;
+            int nextIndex;
             do
             {
-                lastNextIndex = Random.Range(0, pathsCalculators.Count);
-            } while (lastNextIndex == lastPathCalculatorIndex);
-            lastPathCalculatorIndex = lastNextIndex;
-            return lastNextIndex;
+                nextIndex = Random.Range(0, pathsCalculators.Count);
+            } while (nextIndex == lastPathCalculatorIndex);
+            lastPathCalculatorIndex = nextIndex;
+            return nextIndex;
         }
     }
 }
