@@ -98,13 +98,12 @@ namespace Gameplay.Animals
 			Vector3 delta = (nextPathPoint - currentPosition);
 			
 			// Position and rotation
-			Vector3 nextPosition = nextPathPoint;
-			this.transform.LookAt(nextPosition, Vector3.up);
-			this.body.MovePosition(nextPosition);
+			this.transform.LookAt(nextPathPoint, Vector3.up);
+			this.body.MovePosition(nextPathPoint);
 			
 			// 0° means moving straight up and 180° straight down.
 			float angle = Vector3.Angle(Vector3.up, delta);
-			this.lastPathPointPosition = nextPosition;
+			this.lastPathPointPosition = nextPathPoint;
 
 			// Speed modifiers
 			if (angle < 90)

@@ -17,7 +17,7 @@ namespace Gameplay.Animals.Spawners
         private void OnEnable()
         {
             // A 50/50 choice made once per enable, so one stampede all goes the same way.
-            leftToRight = (Random.value > 0.5f) ? false : true;
+            leftToRight = Random.value <= 0.5f;
         }
 
         protected override bool CanSpawn()

@@ -41,10 +41,9 @@ namespace Gameplay.Animals.Spawners.PathCalculators
         /// </summary>
         public BezierPathCalculator()
         {
-            List<PathPoint> list = new List<PathPoint>();
-            list.Add(new PathPoint() { position = Vector3.zero, tangentPosition = Vector3.right });
-            list.Add(new PathPoint() { position = Vector3.right, tangentPosition = 2f * Vector3.right });
-            pathPoints = list;
+            pathPoints = new List<PathPoint>();
+            pathPoints.Add(new PathPoint() { position = Vector3.zero, tangentPosition = Vector3.right });
+            pathPoints.Add(new PathPoint() { position = Vector3.right, tangentPosition = 2f * Vector3.right });
         }
 
         #region IPathCalculator implementation
