@@ -28,31 +28,31 @@ namespace Gameplay
 				if (pausable.enabled)
 				{
 					pausable.enabled = false;
-					Gameplay.PausableAnimatorBehaviour.paused.Add(pausable);
+					PausableAnimatorBehaviour.paused.Add(pausable);
 				}
 			}
 		}
 
 		public static void UnpauseAll()
 		{
-			foreach (var pausable in Gameplay.PausableAnimatorBehaviour.paused)
+			foreach (var pausable in PausableAnimatorBehaviour.paused)
 				pausable.enabled = true;
 
-			Gameplay.PausableAnimatorBehaviour.paused.Clear();
+			PausableAnimatorBehaviour.paused.Clear();
 		}
 
 		void Awake()
 		{
 			this.animator = this.GetComponent<Animator>();
-			Gameplay.PausableAnimatorBehaviour.pausables.Add(this.animator);
+			PausableAnimatorBehaviour.pausables.Add(this.animator);
 		}
 
 		void OnDestroy()
 		{
-			Gameplay.PausableAnimatorBehaviour.pausables.Remove(this.animator);
+			PausableAnimatorBehaviour.pausables.Remove(this.animator);
 			// Removal from both lists keeps destroyed animators from being touched by PauseAll or
 			// UnpauseAll.
-			Gameplay.PausableAnimatorBehaviour.paused.Remove(this.animator);
+			PausableAnimatorBehaviour.paused.Remove(this.animator);
 		}
 	}
 }
