@@ -63,7 +63,7 @@ namespace Gameplay
 
         #endregion
 
-        #region Editpor
+        #region Editor
 
         #endregion
     }

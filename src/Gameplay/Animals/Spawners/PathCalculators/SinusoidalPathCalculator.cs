@@ -69,7 +69,7 @@ namespace Gameplay.Animals.Spawners.PathCalculators
 
         #endregion
 
-        #region Editpor
+        #region Editor
 
         #endregion
     }
