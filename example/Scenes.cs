@@ -109,9 +109,10 @@ namespace Example
             camera.AddComponent<AudioSource>().clip = new AudioClip("music", 120);
             var modifiers = camera.AddComponent<CameraModifiersBehaviour>();
             modifiers.tapRotateModifier = new LerpCameraModifier { power = 1, duration = 0.2f, alwaysEnabled = true };
-            // A shake is centred on the round's base rotation: a small power keeps the camera's turn.
+            // A shake is centred on the round's base rotation: a tap's small power keeps the camera's turn,
+            // and the hold shake, on all the time the rifle fires, pulls a held aim back enough to stay steady.
             modifiers.tapScreenShakeModifier = new ShakeCameraModifier { power = 0.1f, duration = 0.2f, shakeFactor = 0.05f };
-            modifiers.holdScreenShakeModifier = new ShakeCameraModifier { power = 0.1f, duration = 0.3f, shakeFactor = 0.03f };
+            modifiers.holdScreenShakeModifier = new ShakeCameraModifier { power = 0.5f, duration = 0.3f, shakeFactor = 0.03f };
             modifiers.randomRotationModifier = new LerpCameraModifier { power = 0.1f, duration = 3, alwaysEnabled = true };
             modifiers.deathConstRotateModifier = new ConstRotationCameraModifier { power = 0.5f, duration = 1 };
             modifiers.deathShakeModifier = new ShakeCameraModifier { power = 1, duration = 1, shakeFactor = 0.2f };

@@ -236,9 +236,14 @@ namespace Tests
             var weavingHeights = new List<float>();
             AnimalBehaviour weaving = null;
             AnimalBehaviour[] stampedeBefore = Live("Stampede"), ducksBefore = Live("Ducks");
-            Play.Do("hold 640 600");
+            var startForward = Camera.main.transform.forward;
+            Play.Do("hold 640 100");
             for (; Time.time < start + 9; EngineHost.Frame())
             {
+                if (Time.time < start + 1)
+                {
+                    Assert.InRange(Vector3.Angle(startForward, Camera.main.transform.forward), 0, 45); // a held rifle keeps the view steady
+                }
                 foreach (var animal in Live("Stampede").Except(stampedeBefore))
                 {
                     stampedeTimes.Add(Time.time - start);
