@@ -142,15 +142,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ARoundAfterDyingMidReloadStartsWithSixRounds()
+        public void ARoundAfterDyingMidReloadAndMidTouchStartsWithSixRoundsLookingAhead()
         {
             Play.StartRound();
             for (int i = 0; i < 6; i++)
             {
                 Play.Do("tap 640 300");
             }
+            Play.Do("hold 640 40");
             Die();
+            Play.Do("release");
             Restart();
+            Play.Do("wait 1");
+            Assert.InRange(Vector3.Angle(PlayerBehaviour.get.transform.forward, Camera.main.transform.forward), 0, 10); // neither the last aim nor a touch let go while dead turns the new view
             Assert.Equal(6u, Weapon.currentAmmo);
             for (uint left = 5; left >= 3; left--)
             {

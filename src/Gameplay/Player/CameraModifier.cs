@@ -34,8 +34,10 @@ namespace Gameplay.Player
 		{
 			this.currentRotation = rotation;
 			this.fromRotation = this.currentRotation;
+			this.toRotation = null;
 			this.baseRotation = rotation;
-			// Resetting the base also turns off every modifier that is not always enabled.
+			// Resetting the base also forgets the last lerp target, so the view starts at the base,
+			// and turns off every modifier that is not always enabled.
 			this.enabled = this.alwaysEnabled;
 		}
 

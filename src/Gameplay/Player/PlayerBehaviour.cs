@@ -23,8 +23,8 @@ namespace Gameplay.Player
 		}
 
 		/// <summary>
-		/// Resets the camera base, spawners, weapon and kill counter for a new run; the base must
-		/// be set after the transform.
+		/// Resets the camera base, spawners, weapon, kill counter and held touch for a new run; the
+		/// base must be set after the transform.
 		/// </summary>
 		public void InitializeWithPositionAndRotationFrom(Transform origin)
 		{
@@ -35,6 +35,8 @@ namespace Gameplay.Player
 			MonoBehaviourSingleton<SpawnersControllerBehaviour>.get.FullRestart();
 			MonoBehaviourSingleton<SpawnersControllerBehaviour>.get.StartSpawning();
 			this.weaponController.SetWeaponWithName("Shotgun");
+			// A touch let go while dead was not read, so it is dropped here.
+			GameInput.get.ClearCurrentHold();
 			// Requires the gameplay state to be current, otherwise GetCurrentStateAs has no
 			// gameplay state to return.
 			MonoBehaviourSingleton<GameUI.States.StateMachine>.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().SetDuckCount(0);
